@@ -52,7 +52,14 @@ namespace System.Windows
 
         public FrameworkElement RootVisual { get; set; }
 
-        public event EventHandler<ApplicationUnhandledExceptionEventArgs> UnhandledException;
+        /// <summary>
+        /// The stand-in never raises it: an exception reaches the host (the example or the test).
+        /// </summary>
+        public event EventHandler<ApplicationUnhandledExceptionEventArgs> UnhandledException
+        {
+            add { }
+            remove { }
+        }
 
         /// <summary>
         /// Builds the tree of the .xaml that the URI names, embedded in the component's assembly,

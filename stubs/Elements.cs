@@ -28,7 +28,7 @@ namespace System.Windows
         private Dictionary<string, object> names = new Dictionary<string, object>();
         internal readonly List<BindingExpression> Bindings = new List<BindingExpression>();
 
-        public FrameworkElement Parent { get; private set; }
+        internal FrameworkElement Parent { get; private set; }
 
         public Visibility Visibility { get; set; }
 

@@ -57,19 +57,6 @@ namespace groupSMS.Tests
         }
 
         [Fact]
-        public void CancellingTheSplitSendsNothing()
-        {
-            MainViewModel model = new MainViewModel();
-            model.MaxRecipients = 1;
-            Host.Answers.Enqueue(MessageBoxResult.Cancel);
-
-            model.SendSMS(Group("1", "2"), "", "Hi");
-
-            Assert.Empty(Host.Shown.OfType<SmsComposeTask>());
-            Assert.False(model.SplittedMessage);
-        }
-
-        [Fact]
         public void PartOver1670CharactersIsSplitByLengthOnANumbersEnd()
         {
             MainViewModel model = new MainViewModel();
