@@ -63,7 +63,6 @@ namespace Microsoft.Phone.Tasks
 
     public enum TaskResult
     {
-        None,
         OK,
         Cancel
     }
