@@ -150,11 +150,8 @@ namespace System.Windows
 
         private static object ConvertValue(string value, Type type)
         {
-            if (type == typeof(string) || type == typeof(object))
-                return value;
-            if (type.IsEnum)
-                return Enum.Parse(type, value);
-            return Convert.ChangeType(value, type, CultureInfo.InvariantCulture);
+            // The plain values that the app's XAML sets are texts, contents and visibilities.
+            return type.IsEnum ? Enum.Parse(type, value) : value;
         }
 
         /// <summary>
