@@ -171,15 +171,18 @@ namespace groupSMS
             }
             else
             {
-                // The old highlight is reset by index, so this assumes the row at that index still
-                // exists and has a container.
+                // The old highlight is reset by index; a row at that index without a container has
+                // no highlight to reset.
                 if (currentlySelectedMessage != -1)
                 {
                     ListBoxItem lastItem = MessageListBox.ItemContainerGenerator.ContainerFromIndex(currentlySelectedMessage) as ListBoxItem;
                     var lastMessageTextBlock = helperClass.FindDescendant<TextBlock>(lastItem);
 
-                    lastItem.Background = transparentBrush;
-                    lastMessageTextBlock.Foreground = foregroundBrush;
+                    if (lastMessageTextBlock != null)
+                    {
+                        lastItem.Background = transparentBrush;
+                        lastMessageTextBlock.Foreground = foregroundBrush;
+                    }
 
                 }
 
@@ -255,6 +258,13 @@ namespace groupSMS
                 MessageBoxResult result = MessageBox.Show(AppResources.DeleteMessageMessage_Content, AppResources.DeleteMessageMessage_Topic, MessageBoxButton.OKCancel);
                 if (result == MessageBoxResult.OK)
                 {
+                    // Deleting the picked template drops the pick, so its text is not sent.
+                    if (MessageListBox.Items.IndexOf(message) == currentlySelectedMessage)
+                    {
+                        currentlySelectedMessage = -1;
+                        messageTemplate = "";
+                        messageSubject = "";
+                    }
                     App.ViewModel.RemoveMessage(message);
                 }
             }

@@ -173,6 +173,20 @@ namespace groupSMS.Tests
             Host.ClickContextMenu(Messages, 2, "Delete");
             Assert.Equal(4, App.ViewModel.Messages.Count);
             Assert.DoesNotContain(App.ViewModel.Messages, m => m.Title == AppResources.DefaultMessage2_Title);
+
+            // The last template is picked and a row above it deleted: picking another still works.
+            Host.Pick(Messages, 3);
+            Host.Answers.Enqueue(MessageBoxResult.OK);
+            Host.ClickContextMenu(Messages, 0, "Delete");
+            Host.Pick(Messages, 0);
+            Assert.True(Highlighted(0));
+
+            // Deleting the picked template drops the pick: its text is not sent.
+            Host.Trial = false;
+            Host.Answers.Enqueue(MessageBoxResult.OK);
+            Host.ClickContextMenu(Messages, 0, "Delete");
+            Host.Pick(Groups, 0);
+            Assert.Equal("", Last<SmsComposeTask>().Body);
         }
 
         [Fact]
