@@ -81,9 +81,9 @@ namespace groupSMS
                 input = input.Replace(replaceArray[i], "");
             }
             // check if the input makes sense
-            if (input != "" && !(input.StartsWith("0")))
+            int tempNumber;
+            if (input != "" && !(input.StartsWith("0")) && int.TryParse(input, out tempNumber))
             {
-                int tempNumber = System.Convert.ToInt32(input);
                 if (tempNumber <= 0)
                 {
                     output = "1";

@@ -75,7 +75,7 @@ namespace groupSMS.Tests
             Assert.Equal("99", box.Text);
 
             string[][] cases = { new[] { "1.5", "15" }, new[] { "-7", "7" }, new[] { "250", "100" }, new[] { "07", "99" },
-                new[] { "", "99" }, new[] { "1,0,0", "99" }, new[] { "-0", "99" } };
+                new[] { "", "99" }, new[] { "1,0,0", "99" }, new[] { "-0", "99" }, new[] { "1a", "99" } };
             foreach (string[] masked in cases)
             {
                 Host.Type(box, masked[0]);
