@@ -50,8 +50,7 @@ namespace groupSMS
             // Message will not be passed if the user is creating a new message.
             if (phoneApplicationService.State.ContainsKey("message"))
             {
-                // The entry is removed once read, so returning to the page later opens it as a new
-                // message.
+                // The entry is removed once read; returning to this page later keeps the edit going.
                 message = (Message)phoneApplicationService.State["message"];
                 phoneApplicationService.State.Remove("message");
                 // Fill the text boxes with the chosen message
@@ -64,7 +63,7 @@ namespace groupSMS
                 // Edit message
                 state = "EDIT";
             }
-            else
+            else if (state == null)
             {
                 // Create a new message
                 state = "NEW";

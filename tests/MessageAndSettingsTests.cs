@@ -64,6 +64,13 @@ namespace groupSMS.Tests
             Host.ClickAppBar(AppResources.AppBar_Cancel);
             Assert.Equal(AppResources.DefaultMessage1_Title, message.Title);
             Assert.Equal(5, App.ViewModel.Messages.Count);
+
+            // Leaving the app mid-edit and coming back still edits the template, adding none.
+            Host.ClickContextMenu(Find<ListBox>("MessageListBox"), 1, "Edit");
+            Host.Deactivate();
+            Host.ReturnToApp();
+            Host.ClickAppBar(AppResources.AppBar_Save);
+            Assert.Equal(5, App.ViewModel.Messages.Count);
         }
 
         [Fact]
