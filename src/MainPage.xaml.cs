@@ -83,6 +83,13 @@ namespace groupSMS
             {
                 App.ViewModel.SendingSplittedMessage();
             }
+            // A picked template that was edited meanwhile is sent with its new text.
+            if (currentlySelectedMessage != -1)
+            {
+                Message message = MessageListBox.Items[currentlySelectedMessage] as Message;
+                messageTemplate = message.Content;
+                messageSubject = message.Title;
+            }
         }
 
         /// <summary>
@@ -258,12 +265,18 @@ namespace groupSMS
                 MessageBoxResult result = MessageBox.Show(AppResources.DeleteMessageMessage_Content, AppResources.DeleteMessageMessage_Topic, MessageBoxButton.OKCancel);
                 if (result == MessageBoxResult.OK)
                 {
-                    // Deleting the picked template drops the pick, so its text is not sent.
-                    if (MessageListBox.Items.IndexOf(message) == currentlySelectedMessage)
+                    // Deleting the picked template drops the pick, so its text is not sent;
+                    // deleting a row above it moves the pick's index along with its row.
+                    int index = MessageListBox.Items.IndexOf(message);
+                    if (index == currentlySelectedMessage)
                     {
                         currentlySelectedMessage = -1;
                         messageTemplate = "";
                         messageSubject = "";
+                    }
+                    else if (index < currentlySelectedMessage)
+                    {
+                        currentlySelectedMessage--;
                     }
                     App.ViewModel.RemoveMessage(message);
                 }

@@ -86,6 +86,14 @@ namespace groupSMS.Tests
             Assert.Equal("+49 170 1111111;+49 170 2222222;", sms.To);
             Assert.Equal(AppResources.DefaultMessage1_Content, sms.Body);
             Assert.Equal(-1, Groups.SelectedIndex);
+
+            // The picked template is edited before the next send: its new text goes out.
+            Host.ReturnToApp();
+            Host.ClickContextMenu(Messages, 1, "Edit");
+            Host.Type(Find<TextBox>("contentBox"), "Changed");
+            Host.ClickAppBar(AppResources.AppBar_Save);
+            Host.Pick(Groups, 0);
+            Assert.Equal("Changed", Last<SmsComposeTask>().Body);
         }
 
         [Fact]
@@ -174,8 +182,17 @@ namespace groupSMS.Tests
             Assert.Equal(4, App.ViewModel.Messages.Count);
             Assert.DoesNotContain(App.ViewModel.Messages, m => m.Title == AppResources.DefaultMessage2_Title);
 
+            // A row above the picked template is deleted: tapping the row now in its old place
+            // picks that row.
+            Host.Pick(Messages, 1);
+            Host.Answers.Enqueue(MessageBoxResult.OK);
+            Host.ClickContextMenu(Messages, 0, "Delete");
+            Host.Pick(Messages, 1);
+            Assert.True(Highlighted(1));
+            Assert.False(Highlighted(0));
+
             // The last template is picked and a row above it deleted: picking another still works.
-            Host.Pick(Messages, 3);
+            Host.Pick(Messages, 2);
             Host.Answers.Enqueue(MessageBoxResult.OK);
             Host.ClickContextMenu(Messages, 0, "Delete");
             Host.Pick(Messages, 0);
