@@ -57,8 +57,8 @@ namespace groupSMS
                 // and create a new tempMessage
                 titleBox.Text = message.Title;
                 contentBox.Text = message.Content;
-                // Created after the text boxes are filled, so tempMessage only gets values from
-                // later typing.
+                // Created after the text boxes are filled; their TextChanged is queued and runs
+                // later, so tempMessage starts with the message's title and content.
                 tempMessage = new Message();
                 // Edit message
                 state = "EDIT";
