@@ -123,7 +123,6 @@ namespace groupSMS
             {
                 PersistentDataStorage backups = new PersistentDataStorage();
                 GroupViewModel = backups.Restore<GroupViewModel>("groupViewModel");
-                GroupViewModel group = GroupViewModel;
                 LoadSettings();
             }
         }
