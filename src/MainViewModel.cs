@@ -314,10 +314,9 @@ namespace groupSMS
             // confirm the number of messages.
             if (recipientsListSize == recipientsList.Count)
             {
-                string testString = AppResources.MessageBox_DividedTasks_Message1 + " " + recipientsListSize + " " + AppResources.MessageBox_DividedTasks_Message2;
-                string headString = AppResources.MessageBox_DividedTasks_Titel + " (" + MaxRecipients + ")";
+                string contentString = AppResources.MessageBox_DividedTasks_Message1 + " " + recipientsListSize + " " + AppResources.MessageBox_DividedTasks_Message2;
                 // Cancel clears the split state and leaves the remaining chunks unsent.
-                MessageBoxResult result = MessageBox.Show(testString, AppResources.MessageBox_DividedTasks_Titel, MessageBoxButton.OKCancel);
+                MessageBoxResult result = MessageBox.Show(contentString, AppResources.MessageBox_DividedTasks_Titel, MessageBoxButton.OKCancel);
                 if (result == MessageBoxResult.OK)
                 {
                     string recipients = recipientsList.First();
