@@ -48,11 +48,11 @@ namespace groupSMS
                  NumberPicker.ItemsSource = new List<string> { AppResources.EditContact_NoResult };
                  EmailPicker.ItemsSource = new List<string> { AppResources.EditContact_NoResult };
                  
-                 Contacts appointments = new Contacts();
-                 appointments.SearchCompleted += new EventHandler<ContactsSearchEventArgs>(contacts_SearchCompleted);
+                 Contacts contacts = new Contacts();
+                 contacts.SearchCompleted += new EventHandler<ContactsSearchEventArgs>(contacts_SearchCompleted);
                  // The search is asynchronous; the pickers are only refilled in
                  // contacts_SearchCompleted.
-                 appointments.SearchAsync(contact.Name, FilterKind.DisplayName, null);
+                 contacts.SearchAsync(contact.Name, FilterKind.DisplayName, null);
              }
         }
         # endregion
