@@ -16,7 +16,7 @@ namespace groupSMS
             BitmapImage image = (BitmapImage)value;
             ImageBrush brush = new ImageBrush();
             if (image != null)
-                brush.ImageSource = (ImageSource)image;
+                brush.ImageSource = image;
 
             return brush;
         }
